@@ -247,16 +247,14 @@ namespace Dbasic
 					__main_opendialog1.Filter="File dati|*.CST;*.cst";
 					if (__main_opendialog1.ShowDialog() != DialogResult.Cancel)
 					{
-						inputFile = Path.GetDirectoryName(__main_opendialog1.FileName)+ "\\" + Path.GetFileName(__main_opendialog1.FileName);
-						// Only a lower-case ".cst" is replaced; a name ending in ".CST" would give
-						// the same path for input and output.
-						outputFile = inputFile.Replace(".cst", ".thr");
+						inputFile = Path.GetDirectoryName(__main_opendialog1.FileName)+ Path.DirectorySeparatorChar + Path.GetFileName(__main_opendialog1.FileName);
+						outputFile = Path.ChangeExtension(inputFile, ".thr");
 					}
 				}
 				else
 				{
 					inputFile = var__main_args[0] ?? "";
-					outputFile = (var__main_args[0] ?? "").Replace(".cst", ".thr");
+					outputFile = Path.ChangeExtension(var__main_args[0] ?? "", ".thr");
 				}
 				fileName = "C:\\Users\\Operatore\\Desktop\\Scarico Dati\\LOG.TXT";
 				// The log file is opened for overwrite, so each run keeps only the latest pair of

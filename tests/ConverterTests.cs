@@ -148,4 +148,13 @@ public class ConverterTests : IDisposable
 		Assert.Empty(program.htStreams);
 		Assert.Null(logWriter.BaseStream);
 	}
+
+	[Fact]
+	public void DialogConvertsUpperCaseCst()
+	{
+		string cst = Write("UP.CST", "TPS|S1|1.50|P1|1|2|3|4|x");
+		Run(new string[0], "Open " + cst, "No", "OK");
+		Assert.Equal(new[] { "TPS|S1|1.50|P1|1|2|3|4|x" }, File.ReadAllLines(cst));
+		Assert.Equal(header.Concat(new[] { "#stazione#", "S1", "1.50", "dsc", "P1|1|2|3|4|x|||||", "#origine#", "0|0|0|" }).ToArray(), File.ReadAllLines(Path.Combine(dir, "UP.thr")));
+	}
 }
