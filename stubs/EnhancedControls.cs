@@ -47,7 +47,7 @@ namespace Dbasic.EnhancedControls
 		// Hooks the control's event of that name to the sub of that name in b4p.htSubs.
 		public void AddRunTimeEvent(object control, string name, string eventName, string subName)
 		{
-			EventInfo ev = control.GetType().GetEvent(eventName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+			EventInfo ev = Event(control, eventName);
 			ev.AddEventHandler(control, Delegate.CreateDelegate(ev.EventHandlerType, new RunTimeEvent((Delegate)b4p.htSubs[subName]), typeof(RunTimeEvent).GetMethod("Fire")));
 		}
 		// Hooks each sub named <control name>_<event> to that event of the control.
@@ -56,9 +56,13 @@ namespace Dbasic.EnhancedControls
 			foreach (string sub in b4p.htSubs.Keys)
 			{
 				string eventName = sub.StartsWith(name + "_") ? sub.Substring(name.Length + 1) : "";
-				if (control.GetType().GetEvent(eventName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) != null)
+				if (Event(control, eventName) != null)
 					AddRunTimeEvent(control, name, eventName, sub);
 			}
+		}
+		static EventInfo Event(object control, string eventName)
+		{
+			return control.GetType().GetEvent(eventName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
 		}
 		class RunTimeEvent
 		{

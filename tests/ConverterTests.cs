@@ -133,7 +133,7 @@ public class ConverterTests : IDisposable
 	public void RecordWithTooFewFieldsShowsErrorAndNoQuits()
 	{
 		string cst = Write("short.cst", "TPS|S1");
-		b4p program = Run(new[] { cst }, "No");
+		Run(new[] { cst }, "No");
 		Assert.Contains("An error occurred on sub _main_app_start.", message);
 		Assert.True(program.quitFlag);
 	}
@@ -141,7 +141,7 @@ public class ConverterTests : IDisposable
 	[Fact]
 	public void CloseProgramClosesOpenStreams()
 	{
-		b4p program = Run(new[] { Path.Combine(dir, "missing.cst") });
+		Run(new[] { Path.Combine(dir, "missing.cst") });
 		StreamWriter logWriter = (StreamWriter)program.htStreams["_main_c3"];
 		program.CloseProgram();
 		Application.DoEvents();
