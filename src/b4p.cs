@@ -553,10 +553,20 @@ namespace Dbasic
 						GC.Collect();
 					}
 				}
+				// The log writer, or the contour file reader that took its key, is closed at the end.
+				if (htStreams.Contains("_main_c3"))
+				{
+					((IStream)htStreams["_main_c3"]).Close();
+					htStreams.Remove("_main_c3");
+				}
 				result = "";
 			}
 			catch(Exception ex)
 			{
+				// A failed run closes the files it opened, so the output keeps what was written.
+				foreach(DictionaryEntry de in htStreams)
+					((IStream)de.Value).Close();
+				htStreams.Clear();
 				ShowError(ex, "_main_app_start");
 				result = "";
 			}

@@ -20,10 +20,8 @@ namespace Dbasic.EnhancedControls
 	}
 	public class CStreamWriter : StreamWriter, IStream
 	{
-		// Each line reaches the file as it is written, also when the writer is never closed.
 		public CStreamWriter(string path, bool append, Encoding encoding) : base(path, append, encoding)
 		{
-			AutoFlush = true;
 		}
 	}
 	public class CStreamReader : StreamReader, IStream

@@ -2,11 +2,13 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Dbasic;
+using Dbasic.EnhancedControls;
 using Xunit;
 
-public class ConverterTests : IDisposable
+public class ConverterTests
 {
 	static readonly string dir = Path.Combine(Path.GetTempPath(), "lgothr-tests");
 	static readonly string log = Path.Combine(Application.StartupPath, "C:\\Users\\Operatore\\Desktop\\Scarico Dati\\LOG.TXT");
@@ -66,17 +68,6 @@ public class ConverterTests : IDisposable
 		{
 			timer.Dispose();
 			Assert.Equal(answers.Length, next);
-		}
-	}
-
-	// Each run leaves streams open that a later run opens again; CloseProgram closes them. It also
-	// ends this thread's message loop with a quit message, which is taken here before the next box.
-	public void Dispose()
-	{
-		if (program != null)
-		{
-			program.CloseProgram();
-			Application.DoEvents();
 		}
 	}
 
@@ -142,7 +133,9 @@ public class ConverterTests : IDisposable
 	public void CloseProgramClosesOpenStreams()
 	{
 		Run(new[] { Path.Combine(dir, "missing.cst") });
-		StreamWriter logWriter = (StreamWriter)program.htStreams["_main_c3"];
+		// A run closes its streams; this one is opened as the program opens its log.
+		StreamWriter logWriter = new CStreamWriter(log, false, Encoding.ASCII);
+		program.htStreams.Add("_main_c3", logWriter);
 		program.CloseProgram();
 		Application.DoEvents();
 		Assert.Empty(program.htStreams);
