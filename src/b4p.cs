@@ -236,8 +236,8 @@ namespace Dbasic
 			string inputFile = "";
 			string outputFile = "";
 			string fileName = "";
-			string alignColumn = "";
-			string alignType = "";
+			string firstOffset = "";
+			string secondOffset = "";
 			string line = "";
 			string result;
 			try
@@ -476,16 +476,16 @@ namespace Dbasic
 							// empty strings before any.
 							if (LCompareEqual(var__main_words[6], "1"))
 							{
-								alignColumn = "50";
-								alignType = "-50";
+								firstOffset = "50";
+								secondOffset = "-50";
 							}
 							if (LCompareEqual(var__main_words[6], "0"))
 							{
-								alignColumn = "-50";
-								alignType = "50";
+								firstOffset = "-50";
+								secondOffset = "50";
 							}
 							output.WriteLine("#allineamento#");
-							line = "allin|" + var__main_words[1] + "|" + var__main_words[2] + "|" + alignColumn + "|";
+							line = "allin|" + var__main_words[1] + "|" + var__main_words[2] + "|" + firstOffset + "|";
 							output.WriteLine(line);
 							output.WriteLine("*S*");
 							line = var__main_words[3] + "|" + var__main_words[4] + "|0.000|nn|NN|";
@@ -493,7 +493,7 @@ namespace Dbasic
 							output.WriteLine("#allineamento#");
 							// The second alignment swaps the two point names and uses the opposite
 							// offset, so each intersection is written once from each end.
-							line = "allin|" + var__main_words[2] + "|" + var__main_words[1] + "|" + alignType + "|";
+							line = "allin|" + var__main_words[2] + "|" + var__main_words[1] + "|" + secondOffset + "|";
 							output.WriteLine(line);
 							output.WriteLine("*S*");
 							line = var__main_words[3] + "|" + var__main_words[5] + "|0.000|nn|NN|";
