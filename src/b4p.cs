@@ -73,7 +73,7 @@ namespace Dbasic
 			Cursor.Current = Cursors.Default;
 			if (quitFlag)
 				return true;
-			ArrayList alTemp = new ArrayList();			
+			ArrayList pausedTimers = new ArrayList();			
 			// Enabled timers are paused while the error box is open, and only those are restarted
 			// if the user chooses to continue.
 			foreach (DictionaryEntry de in htControls) 
@@ -82,7 +82,7 @@ namespace Dbasic
 				if (ctrl is Timer && ((Timer)ctrl).Enabled) 
 				{ 
 					((Timer)ctrl).Enabled = false; 
-					alTemp.Add(ctrl); 
+					pausedTimers.Add(ctrl); 
 				} 
 			} 
 			if (MessageBox.Show("An error occurred on sub " + subName +".\r\n\r\n" + ex.Message + "\r\nContinue?", "Basic4ppc", MessageBoxButtons.YesNo, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1) == DialogResult.No) 
@@ -96,7 +96,7 @@ namespace Dbasic
 			} 
 			else 
 			{ 
-				foreach(Timer t in alTemp) 
+				foreach(Timer t in pausedTimers) 
 					t.Enabled = true; 
 				return false; 
 			} 
