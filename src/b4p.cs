@@ -198,8 +198,8 @@ namespace Dbasic
 		string var__main_cnt;
 		string var__main_col;
 		string var__main_typ;
-		string[] var__main_contorno_36;
-		string var__main_colore_36;
+		string[] var__main_contorno;
+		string var__main_colore;
 		string var__main_ltype;		string _globals() 
 		{
 			var__main_staz = "";
@@ -225,10 +225,10 @@ namespace Dbasic
 			var__main_line_flag = "0";
 			var__main_linea = "";
 			var__main_cnt = "1";
-			var__main_contorno_36 = new string[999];
+			var__main_contorno = new string[999];
 			var__main_col = "0";
 			var__main_typ = "0";
-			var__main_colore_36 = "3";
+			var__main_colore = "3";
 			var__main_ltype = "0";
 			return "";
 		}		string __main_app_start() 
@@ -342,34 +342,34 @@ namespace Dbasic
 								string colour = var__main_words[5];
 								if (LCompareEqual(colour, "000000"))
 								{
-									var__main_colore_36 = "1";
+									var__main_colore = "1";
 								}
 								if (LCompareEqual(colour, "000077"))
 								{
-									var__main_colore_36 = "2";
+									var__main_colore = "2";
 								}
 								if (LCompareEqual(colour, "40FF00"))
 								{
-									var__main_colore_36 = "3";
+									var__main_colore = "3";
 								}
 								if (LCompareEqual(colour, "00FFBF"))
 								{
-									var__main_colore_36 = "4";
+									var__main_colore = "4";
 								}
 								if (LCompareEqual(colour, "C0C0C0"))
 								{
-									var__main_colore_36 = "5";
+									var__main_colore = "5";
 								}
 								// The contour slot is the counter value, starting at 1, so slot 0
 								// stays unused; the array holds 999 slots, and a file with 999 or
 								// more separate line runs would index past the end.
 								int contour = (int)(var__main_cnt == "" ? 0 : double.Parse(var__main_cnt, cul));
-								var__main_contorno_36[contour] = "Contorno|" + var__main_colore_36 + "|0|" + var__main_words[2] + "|";
+								var__main_contorno[contour] = "Contorno|" + var__main_colore + "|0|" + var__main_words[2] + "|";
 							}
 							else
 							{
 								int contour = (int)(var__main_cnt == "" ? 0 : double.Parse(var__main_cnt, cul));
-								var__main_contorno_36[contour] = (var__main_contorno_36[contour] ?? "") + var__main_words[2] + "|";
+								var__main_contorno[contour] = (var__main_contorno[contour] ?? "") + var__main_words[2] + "|";
 							}
 						}
 						else if (LCompareEqual(recordType, "BAS"))
