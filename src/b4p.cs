@@ -239,7 +239,6 @@ namespace Dbasic
 			string firstOffset = "";
 			string secondOffset = "";
 			string line = "";
-			string result;
 			try
 			{
 				if (var__main_args.Length == 0)
@@ -559,7 +558,7 @@ namespace Dbasic
 					((IStream)htStreams["_main_c3"]).Close();
 					htStreams.Remove("_main_c3");
 				}
-				result = "";
+				return "";
 			}
 			catch(Exception ex)
 			{
@@ -568,10 +567,8 @@ namespace Dbasic
 					((IStream)de.Value).Close();
 				htStreams.Clear();
 				ShowError(ex, "_main_app_start");
-				result = "";
+				return "";
 			}
-			
-			return result;
 		}		private void initialize()
 		{
 			htSubs.Add("__main_app_start", new del0(__main_app_start));
