@@ -507,9 +507,8 @@ namespace Dbasic
 						}
 					}
 					var__main_r = ((int)MessageBox.Show("Vuoi importare i contorni da LGO?", "LGOTHP", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)).ToString(cul);
-					// The YesNo box returns DialogResult.Yes, whose integer value is 6, so the
-					// contour import runs only on Yes.
-					if (LCompareEqual(var__main_r, "6"))
+					// The contour import runs only on Yes.
+					if (LCompareEqual(var__main_r, ((int)DialogResult.Yes).ToString(cul)))
 					{
 						var__main_r = ((int)MessageBox.Show("Esporta le linee da LGO e poi premi Ok", "LGOTHP", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1)).ToString(cul);
 						fileName = "C:\\lines.thp";
