@@ -576,7 +576,7 @@ namespace Dbasic
 			__main_form1 = new CEnhancedForm(this);
 			__main_form1.name = "__main_form1";
 			__main_form1.Text = "Form1";
-			__main_form1.BackColor = System.Drawing.Color.FromArgb(-2302756);
+			__main_form1.BackColor = System.Drawing.Color.Gainsboro;
 			__main_form1.graphics.FillRectangle(new System.Drawing.SolidBrush(__main_form1.BackColor), 0, 0, __main_form1.Width, __main_form1.Height);
 			__main_form1.AddEvents();
 			htControls.Add("__main_form1", __main_form1);
@@ -586,8 +586,8 @@ namespace Dbasic
 			__main_textbox1.Top = 5;
 			__main_textbox1.Width = 220;
 			__main_textbox1.Text = "Thopos Export    v. 1.00\r\n               ";
-			__main_textbox1.BackColor = System.Drawing.Color.FromArgb(-1);
-			__main_textbox1.ForeColor = System.Drawing.Color.FromArgb(-16777216);
+			__main_textbox1.BackColor = System.Drawing.Color.White;
+			__main_textbox1.ForeColor = System.Drawing.Color.Black;
 			__main_textbox1.Enabled = true;
 			__main_textbox1.Visible = true;
 			__main_textbox1.Height = 175;
